@@ -88,7 +88,7 @@ public class ApiManager : MonoBehaviour
     }
     public class GameApi
     {
-        public const string url = "https://game-server.example/api/v1";
+        public static string url => Environment.GetEnvironmentVariable("GAME_API_URL") ?? "https://game-server.example/api/v1";
         public static bool loaded;
 
         public static UnityWebRequest asyncRequest(string method, string url, string api, string token, System.Object postObject)
@@ -517,9 +517,8 @@ public class ApiManager : MonoBehaviour
                         TheEventManager.PostGameEvent_OnChangeOutfit();
                         TheEventManager.PostGameEvent_OnUpdateInfo();
                     }
-                    // Unlike weapons, shields and armor, a hat that is no longer owned keeps its
-                    // last proficiencyLevel here.
                     HAT_DATA.ACTIVED = false;
+                    HAT_DATA.proficiencyLevel = 0;
                 }
                 TheEventManager.PostGameEvent_OnUpdateInfo();
             }
@@ -585,6 +584,7 @@ public class ApiManager : MonoBehaviour
                         TheEventManager.PostGameEvent_OnUpdateInfo();
                     }
                     SHIELD_DATA.ACTIVED = false;
+                    SHIELD_DATA.proficiencyLevel = 0;
                 }
                 TheEventManager.PostGameEvent_OnUpdateInfo();
             }
@@ -643,6 +643,7 @@ public class ApiManager : MonoBehaviour
                         TheEventManager.PostGameEvent_OnUpdateInfo();
                     }
                     ARMOR_DATA.ACTIVED = false;
+                    ARMOR_DATA.proficiencyLevel = 0;
                 }
                 TheEventManager.PostGameEvent_OnUpdateInfo();
             }

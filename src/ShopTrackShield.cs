@@ -181,12 +181,12 @@ public class ShopTrackShield : MonoBehaviour
     }
 
     /// <summary>
-    /// NONE leaves the card untouched, including any earlier shield and data, so an empty slot
+    /// none leaves the card untouched, including any earlier shield and data, so an empty slot
     /// keeps its old display.
     /// </summary>
     public void Setup(TheEnumManager.SHIELD _shield)
     {
-        if (_shield == TheEnumManager.SHIELD.NONE)
+        if (_shield == TheEnumManager.SHIELD.none)
             return;
         eShield = _shield;
         SHIELD_DATA = TheWeaponManager.Instance.GetShield(_shield);
