@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -45,6 +46,7 @@ public class MainCode_Menu : MonoBehaviour
         else if (_bu == buShop)
         {
             TheUiManager.Instance.ShowPopup(TheUiManager.POP_UP.shop);
+            StartCoroutine(IeRedrawShop());
         }
         else if (_bu == buTutorial)
         {
@@ -54,6 +56,16 @@ public class MainCode_Menu : MonoBehaviour
         {
             TheUiManager.Instance.ShowPopup(TheUiManager.POP_UP.connect_wallet);
         }
+    }
+
+    /// <summary>
+    /// Hidden cards miss the updates (a wallet linked or unlinked meanwhile): redraws them a frame
+    /// later, once the cards have started.
+    /// </summary>
+    private IEnumerator IeRedrawShop()
+    {
+        yield return null;
+        TheEventManager.PostGameEvent_OnUpdateInfo();
     }
 
     /// <summary>
