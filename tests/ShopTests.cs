@@ -136,6 +136,12 @@ public class ShopTests
         TestWorld.Click("PopupCanvas/note/buDone");
         Assert.Equal(100, P.iCoin);
         Assert.Null(NoteText);
+
+        // A purchase the store processes grants its pack (only this test's call approves one).
+        UnityEngine.Purchasing.UnityPurchasing.TestApprovesPurchases = true;
+        try { TheDataManager.Instance.m_IapMananger.GetIapPack(TheEnumManager.IAP_PACKAGE.pack_1).Buy(); }
+        finally { UnityEngine.Purchasing.UnityPurchasing.TestApprovesPurchases = false; }
+        Assert.Equal(1100, P.iCoin);
     }
 
     [Fact]
