@@ -36,9 +36,8 @@ namespace UnityEngine
         {
             frame++;
             float now = Time.realtimeSinceStartup;
-            Time.unscaledDeltaTime = Math.Min(now - last, 0.1f);
+            Time.deltaTime = Math.Min(now - last, 0.1f) * Time.timeScale;
             last = now;
-            Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
 
             var comps = all.ToArray().SelectMany(g => g.comps.ToArray()).OfType<MonoBehaviour>().ToArray();
@@ -189,7 +188,6 @@ namespace UnityEngine
         static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float timeScale = 1f;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
     }

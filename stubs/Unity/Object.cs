@@ -164,7 +164,6 @@ namespace UnityEngine
             co.Step();
             return co;
         }
-        public void StopAllCoroutines() => Host.routines.RemoveAll(r => r.owner == this);
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>

@@ -10,7 +10,6 @@ namespace UnityEngine
     public sealed class SpaceAttribute : Attribute
     {
         public readonly float height;
-        public SpaceAttribute() : this(8f) { }
         public SpaceAttribute(float height) { this.height = height; }
     }
 
@@ -18,7 +17,6 @@ namespace UnityEngine
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string fileName { get; set; }
-        public string menuName { get; set; }
     }
 
     public struct Color
@@ -44,7 +42,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
     }
 
@@ -96,10 +93,8 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) { }
     }
 }
