@@ -10,7 +10,7 @@ dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --urls "http://127.0.0.
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
 for _ in $(seq 50); do
-  curl -s "http://127.0.0.1:$port/getMarketplaceLink" >/dev/null && break
+  (echo >"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break
   sleep 0.2
 done
 GAME_API_URL="http://127.0.0.1:$port" dotnet example/bin/Debug/net10.0/Example.dll
