@@ -47,13 +47,11 @@ public class ShopTrackIap : MonoBehaviour
 
     private IEnumerator IeSetup(){
         
-        // This value is replaced by the wait below; if m_StoreController is null, this line
-        // throws.
-        string _localPrice = InAppPurchaseManager.m_StoreController.products.WithID(m_IapData.strIdKeyStore).metadata.localizedPriceString;
+        string _localPrice = "";
 
-        // Checks again every frame until the store's price string is not empty, so the coroutine
-        // stays running if it never fills.
-        yield return new WaitUntil(() => (_localPrice = InAppPurchaseManager.m_StoreController.products.WithID(m_IapData.strIdKeyStore).metadata.localizedPriceString) != "");
+        // Checks again every frame until the store is initialized and its price string is not
+        // empty, so the coroutine stays running if it never fills.
+        yield return new WaitUntil(() => InAppPurchaseManager.m_StoreController != null && (_localPrice = InAppPurchaseManager.m_StoreController.products.WithID(m_IapData.strIdKeyStore).metadata.localizedPriceString) != "");
 
         txtPrice.text = _localPrice;
     }

@@ -145,6 +145,22 @@ public class ShopTests
     }
 
     [Fact]
+    public void Pack_card_started_before_the_store_is_initialized_shows_the_store_price_once_it_comes()
+    {
+        TestWorld.Boot(false);
+        var store = InAppPurchaseManager.m_StoreController;
+        InAppPurchaseManager.m_StoreController = null;
+        TestWorld.Click("Menu/buShop");
+        string pack = Shop + "Packs/pack_1";
+        Assert.Equal("0.99 $", T(pack, "txtPrice"));
+
+        InAppPurchaseManager.m_StoreController = store;
+        store.products.WithID("com.archery.pack_1").metadata.localizedPriceString = "0,99 €";
+        Host.Run(0.05f);
+        Assert.Equal("0,99 €", T(pack, "txtPrice"));
+    }
+
+    [Fact]
     public void Note_shows_each_message_back_never_rewards_done_grants_by_key_and_closes()
     {
         TestWorld.Boot(false);
