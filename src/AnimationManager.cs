@@ -56,6 +56,7 @@ public class AnimationManager : MonoBehaviour
         public bool bIsPlaying;
 
         private AnimationManager _AnimationManager;
+        private Coroutine m_StopRoutine;
 
         public void Init(AnimationManager _animationManager)
         {
@@ -64,15 +65,16 @@ public class AnimationManager : MonoBehaviour
         }
 
         /// <summary>
-        /// A clip that is not looping is stopped automatically after its length in seconds. A
-        /// looping one stays playing until Stop is called.
+        /// A clip that is not looping is stopped automatically its length in seconds after the last
+        /// Play. A looping one stays playing until Stop is called.
         /// </summary>
         public void Play()
         {
             bIsPlaying = true;
             if (!aniClip.isLooping)
             {
-                _AnimationManager.StartCoroutine(IeStop(fLength));               
+                if (m_StopRoutine != null) _AnimationManager.StopCoroutine(m_StopRoutine);
+                m_StopRoutine = _AnimationManager.StartCoroutine(IeStop(fLength));               
             }
             switch (eAniTyle)
             {

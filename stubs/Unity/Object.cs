@@ -164,6 +164,7 @@ namespace UnityEngine
             co.Step();
             return co;
         }
+        public void StopCoroutine(Coroutine routine) => Host.routines.Remove(routine);
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
