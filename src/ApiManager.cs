@@ -234,7 +234,7 @@ public class ApiManager : MonoBehaviour
     /// </summary>
     IEnumerator GetWalletInfo(reqBody body)
     {
-        var www = GameApi.walletConnect(body);
+        using var www = GameApi.walletConnect(body);
 
         Debug.Log("1");
         Debug.Log("2");
@@ -297,7 +297,7 @@ public class ApiManager : MonoBehaviour
         reqAccBody a = new reqAccBody();
         a.accountId = x;
 
-        var www = GameApi.getAccountInfo(a);
+        using var www = GameApi.getAccountInfo(a);
 
         yield return www.SendWebRequest();
 
@@ -337,7 +337,7 @@ public class ApiManager : MonoBehaviour
     IEnumerator fetchMarketplaceLink()
     {
 
-        var www = GameApi.getMarketplaceLink();
+        using var www = GameApi.getMarketplaceLink();
 
         yield return www.SendWebRequest();
 

@@ -25,13 +25,14 @@ namespace UnityEngine.Networking
         public bool isDone => req.result != UnityWebRequest.Result.InProgress;
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
         static readonly HttpClient http = new HttpClient();
         readonly string url, method;
         readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
+        HttpRequestMessage msg;
         Task<(int, byte[])> task;
         Result res;
         string err;
@@ -45,7 +46,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var msg = new HttpRequestMessage(new HttpMethod(method), url);
+            msg = new HttpRequestMessage(new HttpMethod(method), url);
             if (uploadHandler != null) msg.Content = new ByteArrayContent(uploadHandler.data);
             foreach (var h in headers)
             {
@@ -81,5 +82,7 @@ namespace UnityEngine.Networking
         }
 
         public string error { get { _ = result; return err; } }
+
+        public void Dispose() => msg?.Dispose();
     }
 }
