@@ -137,10 +137,10 @@ public class Victory : MonoBehaviour
             TheSoundManager.Instance.PlaySound(TheSoundManager.SOUND.ui_highscore);
             yield return new WaitForSecondsRealtime(1f);
 
-            // Counts the gain in ten steps of a tenth each, then shows the full best. Old 100, new
-            // 235: 13, 26 ... 130, then 235.
+            // Counts up from the old best in ten steps of a tenth of the gain (at least one), then
+            // shows the full best. Old 100, new 235: 113, 126 ... 230, then 235.
             int iTotalScore = iNewHighscore - iOldHighscore;
-            int _stepScore = iTotalScore / 10;
+            int _stepScore = System.Math.Max(1, iTotalScore / 10);
             int _stepToAdd = 0;
 
             for (int i = 0; i < 10; i++)
@@ -153,7 +153,7 @@ public class Victory : MonoBehaviour
                 _stepToAdd += _stepScore;
 
                 TheSoundManager.Instance.PlaySound(TheSoundManager.SOUND.ui_step_coin);
-                txtBest.text = "BEST: " + _stepToAdd.ToString();
+                txtBest.text = "BEST: " + (iOldHighscore + _stepToAdd).ToString();
                 yield return new WaitForSecondsRealtime(0.08f);
             }
 
